@@ -362,7 +362,7 @@ namespace Garlera.Modeler
             EntryPoint.HxmCheckClassInstance(ClassPtr, obj.Data);
             // The write is made by slot index on the object itself, with the class used only for
             // the check above.
-            EntryPoint.HxmRefSetSlot(obj.Data.RefValue, MemberId, data);
+            EntryPoint.HxmClassMemberSetProperty(ClassPtr, MemberId, obj.Data.RefValue, data);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Garlera.Optimizer
             {
                 // Callers run this check before passing expr.ExprId to the native side, because an
                 // id only has meaning inside the optimizer that issued it.
-                throw new HxException(HxErrorCode.Api, "HxExpression", 0, "CheckSameModel", "The given element does not belong to the same GarleraOptimizer instance");
+                throw new HxException((int) HxErrorCode.Api, "HxExpression", 0, "CheckSameModel", "The given element does not belong to the same GarleraOptimizer instance");
             }
         }
 
@@ -184,7 +184,7 @@ namespace Garlera.Optimizer
             Handle.Check();
             // Only the Double type matches, so an integer or boolean expression is never reported
             // as double.
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Double;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Double;
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Garlera.Optimizer
             Handle.Check();
             // Bool counts as integer here, so IsInt and IsBool are both true for a boolean
             // expression. The type is fetched twice, one native call per comparison.
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Bool || EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Int;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Bool || EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Int;
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Garlera.Optimizer
         public bool IsBool()
         {
             Handle.Check();
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Bool;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Bool;
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Garlera.Optimizer
         public bool IsInterval()
         {
             Handle.Check();
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Interval;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Interval;
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Garlera.Optimizer
         public bool IsArray()
         {
             Handle.Check();
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Array;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Array;
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace Garlera.Optimizer
         public bool IsCollection()
         {
             Handle.Check();
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Collection;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Collection;
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace Garlera.Optimizer
         public bool IsFunction()
         {
             Handle.Check();
-            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxExpressionType.Function;
+            return EntryPoint.HxExprType(Handle.OptimizerPtr, ExprId) == (int) HxValueType.Function;
         }
 
         /// <summary>
@@ -696,7 +696,7 @@ namespace Garlera.Optimizer
             // The operator test must come before construction. The HxExternalContext constructor
             // reads the attributes of funcId at once, so a node that is not ExternalFun has to be
             // rejected first.
-            EntryPoint.HxCheckOperator(Handle.OptimizerPtr, ExprId, (int) HxOperator.ExternalFun);
+            EntryPoint.HxCheckOperator(Handle.OptimizerPtr, ExprId, (int) HxOperator.ExternalFunction);
             return new HxExternalContext(Handle, ExprId);
         }
 

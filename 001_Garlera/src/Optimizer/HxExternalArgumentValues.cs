@@ -59,7 +59,7 @@ namespace Garlera.Optimizer
         public bool IsBool(int pos)
         {
             handle.Check();
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Bool;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Bool;
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Garlera.Optimizer
             handle.Check();
             // Bool counts as integer, so boolean arguments are also read through GetIntValue. The
             // type is fetched twice, one native call per comparison.
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Int || EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Bool;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Int || EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Bool;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Garlera.Optimizer
         public bool IsDouble(int pos)
         {
             handle.Check();
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Double;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Double;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Garlera.Optimizer
         public bool IsInterval(int pos)
         {
             handle.Check();
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Interval;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Interval;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Garlera.Optimizer
         public bool IsCollection(int pos)
         {
             handle.Check();
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Collection;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Collection;
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Garlera.Optimizer
         public bool IsArray(int pos)
         {
             handle.Check();
-            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxExpressionType.Array;
+            return EntryPoint.HxArgumentsType(arguments, pos) == (int) HxValueType.Array;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Garlera.Optimizer
             // This covers two cases: this handle was disposed, or the optimizer it refers to was.
             if (optimizer == null || optimizer.IsDisposed())
             {
-                throw new HxException(HxErrorCode.Api, "HxHandle", 0, "Check",
+                throw new HxException((int) HxErrorCode.Api, "HxHandle", 0, "Check",
                     "Cannot call this method on an object that is no longer valid.");
             }
         }

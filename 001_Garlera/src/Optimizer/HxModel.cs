@@ -32,8 +32,8 @@ public class HxModel
     /// </summary>
     internal void CheckSameModel(HxExpression expr)
     {
-        if (expr != null && !ReferenceEquals(expr.Handle, handle))
-            throw new HxException(HxExceptionType.SameModelError, "HxModel", HxFlowType.Continuation, "CheckSameModel",
+        if ((object) expr != null && !ReferenceEquals(expr.Handle, handle))
+            throw new HxException((int) HxErrorCode.Api, "HxModel", 0, "CheckSameModel",
                 "The given element does not belong to the same GarleraOptimizer instance");
     }
 
@@ -871,7 +871,7 @@ public class HxModel
         handle.Check();
         // The Lambda node is created first. Its operands are the argument expressions in order,
         // followed by the body as the last operand.
-        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.Lambda));
+        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.LambdaFunction));
         lambdaExpr.AddOperand(functor());
         return lambdaExpr;
     }
@@ -884,7 +884,7 @@ public class HxModel
     public HxExpression CreateLambdaFunction(HxLambdaFunction1 functor)
     {
         handle.Check();
-        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.Lambda));
+        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.LambdaFunction));
         // The argument is created and attached before functor runs, so the body the functor builds
         // can refer to it.
         HxExpression argExpr = CreateExpression(HxOperator.Argument);
@@ -903,7 +903,7 @@ public class HxModel
     public HxExpression CreateLambdaFunction(HxLambdaFunction2 functor)
     {
         handle.Check();
-        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.Lambda));
+        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.LambdaFunction));
         // Arguments are created and attached in parameter order, so the first functor parameter is
         // operand 0. A two-argument lambda ends up with the operands [arg0, arg1, body].
         HxExpression firstArgExpr = CreateExpression(HxOperator.Argument);
@@ -923,7 +923,7 @@ public class HxModel
     {
         handle.Check();
         // Operands end up as [arg0, arg1, arg2, body].
-        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.Lambda));
+        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.LambdaFunction));
         HxExpression firstArgExpr = CreateExpression(HxOperator.Argument);
         HxExpression secondArgExpr = CreateExpression(HxOperator.Argument);
         HxExpression thirdArgExpr = CreateExpression(HxOperator.Argument);
@@ -943,7 +943,7 @@ public class HxModel
     public HxExpression CreateLambdaFunction(int nbArgs, HxLambdaFunction functor)
     {
         handle.Check();
-        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.Lambda));
+        HxExpression lambdaExpr = new HxExpression(handle, EntryPoint.HxCreateExpression(handle.OptimizerPtr, (int) HxOperator.LambdaFunction));
         // The Lambda node already exists at this point. A negative nbArgs throws OverflowException
         // here, and nbArgs 0 gives a lambda whose only operand is the body.
         HxExpression[] argExprs = new HxExpression[nbArgs];
@@ -1809,7 +1809,7 @@ public class HxModel
         // The loop indexes from 0, so any other lower bound is refused. This check runs at every
         // level, so it can throw after some sub-arrays are already built.
         if (operands.GetLowerBound(dim) != 0)
-            throw new HxException(HxExceptionType.CompositionError, "GarleraOptimizer", HxFlowType.Continuation, "Array",
+            throw new HxException((int) HxErrorCode.Api, "GarleraOptimizer", 0, "Array",
                         "Arrays with non-zero lowerbounds are not supported.");
         for(int i = 0; i < nbElements; i++)
         {
@@ -1872,7 +1872,7 @@ public class HxModel
         {
             // Anything not listed ends here, including null, bool, short and decimal. Operands
             // added before the failing element stay on the array expression already created.
-            throw new HxException(HxExceptionType.CompositionError, "GarleraOptimizer", HxFlowType.Continuation, "Array", "The given object is not IEnumerable or is not convertible to a GarleraOptimizer Array. Only collections of type HxExpression, double, long, int and float are supported.");
+            throw new HxException((int) HxErrorCode.Api, "GarleraOptimizer", 0, "Array", "The given object is not IEnumerable or is not convertible to a GarleraOptimizer Array. Only collections of type HxExpression, double, long, int and float are supported.");
         }
     }
 

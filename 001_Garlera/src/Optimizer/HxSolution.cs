@@ -67,7 +67,7 @@ namespace Garlera.Optimizer
             // Handles are compared by reference, so an expression from another optimizer is
             // rejected even if its id exists here. A null expr passes this check, and the caller's
             // next access to expr.ExprId throws.
-            if (expr != null && !ReferenceEquals(this.handle, expr.Handle))
+            if ((object) expr != null && !ReferenceEquals(this.handle, expr.Handle))
             {
                 throw new HxException(0, "HxSolution", 0, "CheckSameModel", "The given element does not belong to the same GarleraOptimizer instance");
             }
