@@ -274,11 +274,7 @@ struct Search {
     }
 };
 
-int64_t limitOf(Attrs& attrs, const char* name, int64_t none)
-{
-    int64_t v = attrs.i(name);
-    return v > 0 ? v : none;
-}
+int64_t iterationLimit(Attrs& attrs) { return std::max<int64_t>(0, attrs.i("iterationLimit")); }
 
 void checkCanSolve(Optimizer& opt)
 {
@@ -312,7 +308,7 @@ HX_API void hx_solve(void* o)
           opt.stats.get("nbIterations").i = 0;
           opt.stats.get("runningTime").i = 0;
           Search search(opt, opt.constraints, true);
-          int64_t totalIterations = limitOf(opt.params, "iterationLimit", INT64_MAX);
+          int64_t totalIterations = iterationLimit(opt.params);
           double totalSeconds = (double) opt.params.i("timeLimit");
           std::ostringstream head;
           head << "Garlera stand-in search (plain random local search, one thread), seed " << opt.params.i("seed")
@@ -330,7 +326,7 @@ HX_API void hx_solve(void* o)
               if (!phase.i("enabled")) continue;
               fire(opt, 0);
               writeLog(opt, "Phase " + std::to_string(k) + "\n");
-              search.run({limitOf(phase, "iterationLimit", INT64_MAX), phase.i("timeLimit"), (int) phase.i("optimizedObjective")},
+              search.run({iterationLimit(phase), phase.i("timeLimit"), (int) phase.i("optimizedObjective")},
                          totalIterations, totalSeconds);
               fire(opt, 1);
           }
@@ -355,7 +351,7 @@ HX_API void hx_compute_iis(void* o)
           checkCanSolve(opt);
           Running running(opt);
           opt.iisCauses.clear();
-          int64_t iterations = std::min<int64_t>(limitOf(opt.params, "iterationLimit", INT64_MAX), 2000);
+          int64_t iterations = std::min<int64_t>(iterationLimit(opt.params), 2000);
           auto infeasible = [&](const std::vector<int>& constraints) {
               Search search(opt, constraints, false);
               search.run({iterations, 0, -1}, iterations, 0);
