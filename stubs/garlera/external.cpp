@@ -31,6 +31,7 @@ Val callExternal(Optimizer& opt, int funcId, const std::vector<Val>& args)
     Node& f = opt.node(funcId);
     ExtFunction& e = *f.ext;
     Attrs& attrs = *f.attrs;
+    if (!e.intHook && !e.dblHook && !e.arrHook) return Val();   // released by hxm_optimizer_reset
     bool surrogate = attrs.i("surrogateEnabled") != 0;
     if (surrogate) {
         if (EvalPoint* known = findPoint(f, args)) return pointValue(*known);
