@@ -46,7 +46,7 @@ bool isRef(const HxmData& d) { return (d.type & 3) == 3 && d.refValue; }
 HxmData nil() { HxmData d; d.intValue = 0; d.type = 0; return d; }
 HxmData ref(Obj* o) { HxmData d; d.refValue = o; d.type = ((intptr_t) o->kind << 2) | 3; return d; }
 
-void incRef(void* p) { if (p) ++static_cast<Obj*>(p)->refs; }
+void incRef(void* p) { if (p && !static_cast<Obj*>(p)->pinned) ++static_cast<Obj*>(p)->refs; }
 void decRef(void* p)
 {
     Obj* o = static_cast<Obj*>(p);
@@ -129,10 +129,14 @@ T* as(void* p, const char* what)
     return t;
 }
 
+// Process-wide and never freed: a scalar value names no modeler.
 ClassObj* builtinClass(int kind)
 {
-    static ClassObj* classes[10] = {};
-    if (!classes[kind]) classes[kind] = new ClassObj(kind);
+    static const std::vector<ClassObj*> classes = [] {
+        std::vector<ClassObj*> all;
+        for (int k = K_NIL; k <= K_OTHER; ++k) all.push_back(new ClassObj(k));
+        return all;
+    }();
     return classes[kind];
 }
 

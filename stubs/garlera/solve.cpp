@@ -75,7 +75,7 @@ void* Solution::keep(const Val& v)
     return nullptr;
 }
 
-// ---------------------------------------------------------------- log and events
+// ---------------------------------------------------------------- log
 
 void writeLog(Optimizer& opt, const std::string& line)
 {
@@ -86,15 +86,6 @@ void writeLog(Optimizer& opt, const std::string& line)
         std::ofstream out(file.s, std::ios::app);
         if (!out) fail(ERR_FILE, "Cannot write the log file '" + file.s + "'");
         out << line;
-    }
-}
-
-static void fire(Optimizer& opt, int type)
-{
-    std::vector<CallbackEntry> callbacks = opt.callbacks;
-    for (auto& c : callbacks) {
-        if (interruptPending()) return;
-        if (c.type == type) c.hook(&opt, type, c.userData);
     }
 }
 
@@ -236,6 +227,20 @@ struct Search {
 
     bool stopped() { return opt.stopRequested || interruptPending(); }
 
+    // Callbacks read the solution: it shows the search's current values when they fire.
+    void notify(int type)
+    {
+        bool listened = false;
+        for (auto& c : opt.callbacks) listened = listened || c.type == type;
+        if (!listened) return;
+        for (auto& d : current->decisions) opt.solution.setDecision(d.first, d.second);
+        std::vector<CallbackEntry> callbacks = opt.callbacks;   // a callback may remove itself
+        for (auto& c : callbacks) {
+            if (interruptPending()) return;
+            if (c.type == type) c.hook(&opt, type, c.userData);
+        }
+    }
+
     void run(const Limits& limits, int64_t totalIterations, double totalSeconds)
     {
         int64_t phaseStart = iterations;
@@ -262,13 +267,13 @@ struct Search {
             if (!events) continue;
             opt.stats.get("nbIterations").i = iterations;
             opt.stats.get("runningTime").i = (int64_t) elapsed();
-            if (tickEvery > 0 && iterations % tickEvery == 0) fire(opt, 4);
+            if (tickEvery > 0 && iterations % tickEvery == 0) notify(4);
             now = elapsed();
-            if (timeTick > 0 && now >= nextTick) { nextTick += timeTick; fire(opt, 3); }
+            if (timeTick > 0 && now >= nextTick) { nextTick += timeTick; notify(3); }
             if (displayEvery > 0 && now >= nextDisplay) {
                 nextDisplay += displayEvery;
                 display();
-                fire(opt, 2);
+                notify(2);
             }
         }
     }
@@ -317,18 +322,18 @@ HX_API void hx_solve(void* o)
           writeLog(opt, head.str());
           int last = (int) opt.objectives.size() - 1;
           if (opt.phases.empty()) {
-              fire(opt, 0);
+              search.notify(0);
               search.run({INT64_MAX, 0, last}, totalIterations, totalSeconds);
-              fire(opt, 1);
+              search.notify(1);
           }
           for (size_t k = 0; k < opt.phases.size() && !search.stopped(); ++k) {
               Attrs& phase = opt.phases[k]->attrs;
               if (!phase.i("enabled")) continue;
-              fire(opt, 0);
+              search.notify(0);
               writeLog(opt, "Phase " + std::to_string(k) + "\n");
               search.run({iterationLimit(phase), phase.i("timeLimit"), (int) phase.i("optimizedObjective")},
                          totalIterations, totalSeconds);
-              fire(opt, 1);
+              search.notify(1);
           }
           for (auto& d : search.current->decisions) opt.solution.setDecision(d.first, d.second);
           opt.stats.get("nbIterations").i = search.iterations;

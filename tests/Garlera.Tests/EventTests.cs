@@ -33,7 +33,7 @@ public class EventTests
     [Fact]
     public void CallbacksFireAsTheirTypesSayAndStopEndsTheSearch()
     {
-        using var optimizer = Closed(out _);
+        using var optimizer = Closed(out HxExpression x);
         HxParam param = optimizer.GetParam();
         param.SetIterationBetweenTicks(10);
         param.SetTimeBetweenTicks(1);
@@ -41,7 +41,7 @@ public class EventTests
         param.SetTimeLimit(2);
         int ticks = 0, timeTicks = 0, displays = 0;
         var states = new List<HxState>();
-        HxCallback onTick = (o, type) => { ticks++; states.Add(o.GetState()); if (ticks == 5) o.Stop(); };
+        HxCallback onTick = (o, type) => { ticks++; states.Add(o.GetState()); Assert.True(x.GetValue() > 0); if (ticks == 5) o.Stop(); };
         optimizer.AddCallback(HxCallbackType.IterationTicked, onTick);
         optimizer.Solve();
         Assert.Equal(5, ticks);

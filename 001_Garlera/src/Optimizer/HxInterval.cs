@@ -65,7 +65,7 @@ namespace Garlera.Optimizer
             // start == end is accepted and gives a degenerate interval, not a void one.
             if (start > end)
             {
-                throw new HxException((int) HxErrorCode.Api, "HxInterval", 0, "HxInterval",
+                throw new HxException((int) HxErrorCode.Api, "HxInterval", -1, "HxInterval",
                                       "Cannot create an interval with invalid values.");
             }
 
@@ -110,7 +110,7 @@ namespace Garlera.Optimizer
         {
             if (IsVoid())
             {
-                throw new HxException((int) HxErrorCode.Api, "HxInterval", 0, "Start",
+                throw new HxException((int) HxErrorCode.Api, "HxInterval", -1, "Start",
                     "This interval is void and has no valid bounds.");
             }
 
@@ -125,7 +125,7 @@ namespace Garlera.Optimizer
         {
             if (IsVoid())
             {
-                throw new HxException((int) HxErrorCode.Api, "HxInterval", 0, "End",
+                throw new HxException((int) HxErrorCode.Api, "HxInterval", -1, "End",
                     "This interval is void and has no valid bounds.");
             }
 
