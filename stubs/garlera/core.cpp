@@ -358,30 +358,29 @@ HX_API bool hx_remove_callback_2(void* o, int type, CallbackHook callback, void*
     return GUARD(return removeCallback(optimizer(o), type, callback, true, userData););
 }
 
-static bool checkState(void* o, bool ok, const char* expected)
+static bool checkState(bool ok, const char* expected)
 {
     if (!ok) fail(ERR_API, std::string("The optimizer must be ") + expected + " for this call");
-    (void) o;
     return true;
 }
 
 HX_API bool hx_check_modeling(void* o)
 {
-    return GUARD(return checkState(o, optimizer(o)->state == ST_MODELING, "in state Modeling"););
+    return GUARD(return checkState(optimizer(o)->state == ST_MODELING, "in state Modeling"););
 }
 HX_API bool hx_check_modeling_or_stopped(void* o)
 {
-    return GUARD(int s = optimizer(o)->state; return checkState(o, s == ST_MODELING || s == ST_STOPPED, "in state Modeling or Stopped"););
+    return GUARD(int s = optimizer(o)->state; return checkState(s == ST_MODELING || s == ST_STOPPED, "in state Modeling or Stopped"););
 }
 HX_API bool hx_check_paused_or_stopped(void* o)
 {
-    return GUARD(int s = optimizer(o)->state; return checkState(o, s == 2 || s == ST_STOPPED, "in state Paused or Stopped"););
+    return GUARD(int s = optimizer(o)->state; return checkState(s == 2 || s == ST_STOPPED, "in state Paused or Stopped"););
 }
 HX_API bool hx_check_not_running(void* o)
 {
-    return GUARD(return checkState(o, optimizer(o)->state != ST_RUNNING, "not running"););
+    return GUARD(return checkState(optimizer(o)->state != ST_RUNNING, "not running"););
 }
 HX_API bool hx_check_stopped(void* o)
 {
-    return GUARD(return checkState(o, optimizer(o)->state == ST_STOPPED, "in state Stopped"););
+    return GUARD(return checkState(optimizer(o)->state == ST_STOPPED, "in state Stopped"););
 }

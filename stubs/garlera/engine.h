@@ -203,7 +203,6 @@ struct Optimizer {
     void* logUserData = nullptr;
     std::vector<CallbackEntry> callbacks;
     std::vector<int> iisCauses;
-    void* modelerOwner = nullptr;                      // set for optimizers made by a modeler
 
     Optimizer();
     Node& node(int id);
@@ -240,8 +239,5 @@ Val defaultDecisionValue(Optimizer& opt, int id);
 
 // external functions (external.cpp)
 Val callExternal(Optimizer& opt, int funcId, const std::vector<Val>& args);
-
-// search (solve.cpp)
-void writeLog(Optimizer& opt, const std::string& line);
 
 } // namespace hx

@@ -446,9 +446,7 @@ HX_API void hxm_module_run(void* p, void* optimizerRef, const char* args, int si
 HX_API HxmData hxm_create_optimizer(void* m)
 {
     return GUARD(Modeler* md = modeler(m);
-                 auto* handle = new HandleObj(md, new Optimizer());
-                 handle->opt->modelerOwner = md;
-                 return ref(new OptObj(md, handle)););
+                 return ref(new OptObj(md, new HandleObj(md, new Optimizer()))););
 }
 
 HX_API HxmData hxm_optimizer_handle(void* p) { return GUARD(return ref(as<OptObj>(p, "an optimizer")->handle);); }

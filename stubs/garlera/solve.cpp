@@ -77,7 +77,7 @@ void* Solution::keep(const Val& v)
 
 // ---------------------------------------------------------------- log
 
-void writeLog(Optimizer& opt, const std::string& line)
+static void writeLog(Optimizer& opt, const std::string& line)
 {
     if (opt.params.i("verbosity") <= 0) return;
     if (opt.logWriter) opt.logWriter(&opt, line.data(), (int) line.size(), opt.logUserData);
