@@ -491,11 +491,18 @@ HX_API void* hx_solution_array_value(void* s, int id)
                  return so.keep(v););
 }
 
+static void setFloat(Solution& so, Node& n, int id, double value)
+{
+    if (!(value >= so.opt->node(n.operands[0]).constant.num() && value <= so.opt->node(n.operands[1]).constant.num()))
+        fail(ERR_API, "Value " + fmtDouble(value) + " is outside the domain of the decision");
+    so.setDecision(id, Val::Dbl(value));
+}
+
 HX_API void hx_solution_set_int_value(void* s, int id, int64_t value)
 {
     GUARD(Solution& so = sol(s);
           Node& n = decision(so, id, {O_BOOL, O_INT, O_FLOAT});
-          if (n.op == O_FLOAT) { so.setDecision(id, Val::Dbl((double) value)); return; }
+          if (n.op == O_FLOAT) return setFloat(so, n, id, (double) value);
           int64_t lb = n.op == O_BOOL ? 0 : so.opt->node(n.operands[0]).constant.i;
           int64_t ub = n.op == O_BOOL ? 1 : so.opt->node(n.operands[1]).constant.i;
           if (value < lb || value > ub) fail(ERR_API, "Value " + std::to_string(value) + " is outside the domain of the decision");
@@ -504,11 +511,7 @@ HX_API void hx_solution_set_int_value(void* s, int id, int64_t value)
 
 HX_API void hx_solution_set_double_value(void* s, int id, double value)
 {
-    GUARD(Solution& so = sol(s);
-          Node& n = decision(so, id, {O_FLOAT});
-          if (!(value >= so.opt->node(n.operands[0]).constant.num() && value <= so.opt->node(n.operands[1]).constant.num()))
-              fail(ERR_API, "Value " + fmtDouble(value) + " is outside the domain of the decision");
-          so.setDecision(id, Val::Dbl(value)););
+    GUARD(Solution& so = sol(s); setFloat(so, decision(so, id, {O_FLOAT}), id, value););
 }
 
 HX_API void hx_solution_set_interval_value(void* s, int id, HxInterval value)
