@@ -134,6 +134,8 @@ struct Val {
     bool undef() const { return t == T_UNDEF; }
     bool numeric() const { return t == T_BOOL || t == T_INT || t == T_DBL; }
     double num() const { return t == T_DBL ? d : (double) i; }
+    // Readable as the given HxValueType: a bool reads as an int, any number as a double.
+    bool is(int type) const { return type == T_INT ? (t == T_INT || t == T_BOOL) : type == T_DBL ? numeric() : t == type; }
     std::string toString() const;
 };
 struct ArrayObj { std::vector<Val> items; int elemType() const; };

@@ -138,8 +138,7 @@ static const Val& argument(void* a, int pos)
 static const Val& typedArgument(void* a, int pos, int type)
 {
     const Val& v = argument(a, pos);
-    bool ok = type == T_INT ? (v.t == T_INT || v.t == T_BOOL) : type == T_DBL ? v.numeric() : v.t == type;
-    if (!ok) fail(ERR_API, "Argument " + std::to_string(pos) + " has another type");
+    if (!v.is(type)) fail(ERR_API, "Argument " + std::to_string(pos) + " has another type");
     return v;
 }
 

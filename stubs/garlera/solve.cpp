@@ -598,8 +598,7 @@ static const Val& item(void* a, int pos, int type)
 {
     ArrayObj& x = arr(a);
     const Val& v = x.items[at(pos, x.items.size())];
-    bool ok = type == T_INT ? (v.t == T_INT || v.t == T_BOOL) : type == T_DBL ? v.numeric() : v.t == type;
-    if (!ok && !v.undef()) fail(ERR_API, "Array element " + std::to_string(pos) + " has another type");
+    if (!v.is(type) && !v.undef()) fail(ERR_API, "Array element " + std::to_string(pos) + " has another type");
     return v;
 }
 
