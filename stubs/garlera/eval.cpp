@@ -122,8 +122,7 @@ bool Evaluator::dependsOnArgument(int id)
     Node& n = opt.nodes[id];
     argDependent[id] = 1;
     bool depends = n.op == O_ARGUMENT;
-    if (n.op != O_LAMBDA)
-        for (int o : n.operands) depends = dependsOnArgument(o) || depends;
+    for (int o : n.operands) depends = dependsOnArgument(o) || depends;
     argDependent[id] = depends ? 2 : 1;
     return depends;
 }

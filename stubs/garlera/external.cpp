@@ -178,16 +178,16 @@ HX_API void* hx_evaluation_point(void* o, int funcId, int pos)
                  return (void*) f.points[pos].get(););
 }
 
-static EvalPoint& returning(void* p, int type)
+static EvalPoint& returning(void* p, int type, bool reading = false)
 {
     EvalPoint& e = point(p);
-    if (e.ret.t != type && !(type == T_DBL && e.ret.t == T_INT)) fail(ERR_API, "The function returns another type");
+    if (e.ret.t != type && !(reading && type == T_DBL && e.ret.t == T_INT)) fail(ERR_API, "The function returns another type");
     return e;
 }
 
 HX_API int hx_evaluation_point_return_type(void* p) { return GUARD(return point(p).ret.t;); }
 HX_API int64_t hx_evaluation_point_int_return_value(void* p) { return GUARD(return returning(p, T_INT).ret.i;); }
-HX_API double hx_evaluation_point_double_return_value(void* p) { return GUARD(return returning(p, T_DBL).ret.num();); }
+HX_API double hx_evaluation_point_double_return_value(void* p) { return GUARD(return returning(p, T_DBL, true).ret.num();); }
 HX_API void* hx_evaluation_point_array_return_value(void* p) { return GUARD(return (void*) returning(p, T_ARR).retArray.get();); }
 HX_API void hx_evaluation_point_set_int_return_value(void* p, int64_t v) { GUARD(returning(p, T_INT).ret.i = v;); }
 HX_API void hx_evaluation_point_set_double_return_value(void* p, double v) { GUARD(returning(p, T_DBL).ret.d = v;); }

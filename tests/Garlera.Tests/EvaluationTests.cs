@@ -66,6 +66,7 @@ public class EvaluationTests
         Assert.Equal("{4, 3, 1}", model.Sort(list, model.CreateLambdaFunction(i => 0 - i)).GetArrayValue().ToString());
         Assert.Equal(2, model.Count(model.Distinct(list, model.CreateLambdaFunction(i => model.Mod(i, 2)))).GetValue());
         Assert.Equal(7, model.Call(model.CreateLambdaFunction((a, c) => a + c), model.CreateConstant(3L), model.CreateConstant(4L)).GetValue());
+        Assert.Equal(99, model.Sum(model.Range(0, 3), model.CreateLambdaFunction(i => model.Sum(model.Range(0, 3), model.CreateLambdaFunction(j => i * 10 + j)))).GetValue());
         HxArray nested = model.Array(new long[,] { { 1, 2 }, { 3, 4 } }).GetArrayValue();
         Assert.True(nested.IsArray(1));
         Assert.Equal(3, nested.GetArrayValue(1).GetIntValue(0));

@@ -64,6 +64,10 @@ public class ExternalFunctionTests
         HxEvaluationPoint known = surrogate.CreateEvaluationPoint();
         known.AddArgument(0L);
         known.SetReturnValue(-100.0);
+        HxEvaluationPoint intPoint = model.IntExternalFunction(args => 0).GetExternalContext().EnableSurrogateModeling().CreateEvaluationPoint();
+        intPoint.SetReturnValue(3L);
+        Assert.Throws<HxException>(() => intPoint.SetReturnValue(2.5));
+        Assert.Equal(3.0, intPoint.GetDoubleReturnValue());
         model.Minimize(model.Call(f, x));
         model.Close();
         optimizer.GetParam().SetIterationLimit(500);

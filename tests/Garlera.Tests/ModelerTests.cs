@@ -87,6 +87,9 @@ public class ModelerTests
         Assert.Equal(7, add.Call(modeler.CreateInt(3), modeler.CreateInt(4)).AsInt());
         self.CallThis(modeler.CreateMap().AsValue(), modeler.CreateInt(1));
         Assert.Equal(1, seenSelf.AsInt());
+        HxmFunction fact = null;
+        fact = modeler.CreateFunction("fact", (m, a) => a[0].AsInt() <= 1 ? m.CreateInt(1) : m.CreateInt(fact.Call(m.CreateInt(a[0].AsInt() - 1)).AsInt() * a[0].AsInt()));
+        Assert.Equal(24, fact.Call(modeler.CreateInt(4)).AsInt());
         HxmFunction failing = modeler.CreateFunction((m, args) => throw new InvalidOperationException("inside"));
         var error = Assert.Throws<InvalidOperationException>(() => failing.Call());
         Assert.Equal("inside", error.Message);

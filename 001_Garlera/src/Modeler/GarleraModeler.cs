@@ -274,17 +274,15 @@ namespace Garlera.Modeler
         {
             CheckEnv();
 
-            // The argument list is reused by every call of this function and emptied at the start
-            // of each call.
-            List<HxmValue> arguments = new List<HxmValue>();
-
             // Runs on the engine's callback path. Exceptions must not cross into native code, so
             // every failure is caught below.
             EntryPoint.HxmFunctionHook hook = (modelerPtr, args, nbArgs, userData) =>
             {
                 try
                 {
-                    arguments.Clear();
+                    // Each call builds its own argument list, so a call made while another one runs
+                    // leaves the outer call's arguments as they were.
+                    List<HxmValue> arguments = new List<HxmValue>();
                     // Do not take methodObject as argument, since it is retrieved with <this>, which is not supported here:
                     for (int i = 1; i < nbArgs; ++i)
                     {

@@ -19,8 +19,8 @@ namespace Garlera.Modeler
         /// </summary>
         internal nint ClassPtr;
         /// <summary>
-        /// Index of the member within the class. GetSlot uses it to read through the class member,
-        /// and SetSlot uses it as the slot index when writing to an instance.
+        /// Index of the member within the class. GetSlot and SetSlot use it to read and write
+        /// through the class member.
         /// </summary>
         internal int MemberId;
 
@@ -203,8 +203,7 @@ namespace Garlera.Modeler
             CheckValidity();
             obj.CheckValidity();
             EntryPoint.HxmCheckClassInstance(ClassPtr, obj.Data);
-            // Reads go through the class member API, while writes in SetSlot go straight to the
-            // object's slot.
+            // Reads go through the class member API, as writes in SetSlot do.
             return EntryPoint.HxmClassMemberGetProperty(ClassPtr, MemberId, obj.Data.RefValue);
         }
 
@@ -360,8 +359,7 @@ namespace Garlera.Modeler
             CheckValidity();
             obj.CheckValidity();
             EntryPoint.HxmCheckClassInstance(ClassPtr, obj.Data);
-            // The write is made by slot index on the object itself, with the class used only for
-            // the check above.
+            // Writes go through the class member API, as reads in GetSlot do.
             EntryPoint.HxmClassMemberSetProperty(ClassPtr, MemberId, obj.Data.RefValue, data);
         }
 
