@@ -2251,11 +2251,8 @@ namespace Garlera
             [DllImport(LIBRARY_NAME, EntryPoint = "hx_collection_get", CallingConvention = CallingConvention.Cdecl)]
             internal static extern long HxCollectionGet(IntPtr collection, int pos);
 
-            /// <summary>
-            /// This bool return has no I1 marshaling, so it is read with the default four-byte BOOL
-            /// layout unlike its neighbors, and the native return type has to match that.
-            /// </summary>
             [DllImport(LIBRARY_NAME, EntryPoint = "hx_collection_contains", CallingConvention = CallingConvention.Cdecl)]
+            [return: MarshalAs(UnmanagedType.I1)]
             internal static extern bool HxCollectionContains(IntPtr collection, long value);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hx_collection_copy", CallingConvention = CallingConvention.Cdecl)]
@@ -2286,6 +2283,7 @@ namespace Garlera
             internal static extern IntPtr HxArrayGetCollection(IntPtr array, int pos);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hx_array_is_undefined", CallingConvention = CallingConvention.Cdecl)]
+            [return: MarshalAs(UnmanagedType.I1)]
             internal static extern bool HxArrayIsUndefined(IntPtr array, int pos);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hx_array_copy_int", CallingConvention = CallingConvention.Cdecl)]

@@ -574,7 +574,7 @@ static size_t at(int pos, size_t size)
 
 HX_API int hx_collection_count(void* c) { return GUARD(return (int) coll(c).items.size();); }
 HX_API int64_t hx_collection_get(void* c, int pos) { return GUARD(CollObj& x = coll(c); return x.items[at(pos, x.items.size())];); }
-HX_API int hx_collection_contains(void* c, int64_t v) { return GUARD(return coll(c).contains(v) ? 1 : 0;); }
+HX_API bool hx_collection_contains(void* c, int64_t v) { return GUARD(return coll(c).contains(v);); }
 
 HX_API void hx_collection_copy(void* c, int64_t* out, int size)
 {
@@ -618,7 +618,7 @@ HX_API void* hx_array_get_collection(void* a, int pos)
 {
     return GUARD(const Val& v = item(a, pos, T_COLL); if (v.undef()) fail(ERR_API, "Undefined array element"); return (void*) v.c.get(););
 }
-HX_API int hx_array_is_undefined(void* a, int pos) { return GUARD(ArrayObj& x = arr(a); return x.items[at(pos, x.items.size())].undef() ? 1 : 0;); }
+HX_API bool hx_array_is_undefined(void* a, int pos) { return GUARD(ArrayObj& x = arr(a); return x.items[at(pos, x.items.size())].undef();); }
 
 template <class T>
 static void copyArray(void* a, T* out, int size, bool asDouble)

@@ -55,6 +55,7 @@ public class EvaluationTests
         Assert.Equal(-1, model.IndexOf(list, 0).GetValue());
         Assert.Equal(40, model.At(values, model.At(list, 1)).GetValue());
         Assert.Equal(1, model.Contains(set, 2).GetValue());
+        Assert.True(set.GetCollectionValue().Contains(2) && !set.GetCollectionValue().Contains(3));
         Assert.Equal(1, model.Disjoint(list, other).GetValue());
         Assert.Equal(1, model.Partition(list, other).GetValue());
         Assert.Equal(0, model.Partition(list, set).GetValue());

@@ -33,6 +33,7 @@ public class ModelerTests
         HxmValue flag = modeler.CreateBool(true);
         Assert.True(flag.IsBool() && flag.IsInt() && flag.AsBool());
         Assert.Equal(HxmType.Int, flag.GetValueType());
+        Assert.Contains(modeler.CreateInt(1), new HashSet<HxmValue> { flag });
         Assert.Equal(-4, modeler.CreateInt(-4).AsInt());
         Assert.False(modeler.CreateInt(4).IsBool());
         Assert.Equal(2.5, modeler.CreateDouble(2.5).AsDouble());
@@ -93,6 +94,8 @@ public class ModelerTests
         HxmFunction failing = modeler.CreateFunction((m, args) => throw new InvalidOperationException("inside"));
         var error = Assert.Throws<InvalidOperationException>(() => failing.Call());
         Assert.Equal("inside", error.Message);
+        add.Dispose();
+        Assert.Contains("disposed", Assert.Throws<HxException>(() => add.Call(new List<HxmValue>())).Message);
     }
 
     [Fact]

@@ -11,8 +11,10 @@ public class OptimizerTests
         var optimizer = new GarleraOptimizer();
         Assert.Equal(HxState.Modeling, optimizer.GetState());
         Assert.Contains("Modeling", optimizer.ToString());
+        HxCollection list = optimizer.GetModel().List(3).GetCollectionValue();
         optimizer.Dispose();
         Assert.Throws<HxException>(() => optimizer.GetState());
+        Assert.Throws<HxException>(() => list.Contains(0));
     }
 
     [Fact]

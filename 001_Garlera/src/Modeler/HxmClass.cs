@@ -426,6 +426,7 @@ namespace Garlera.Modeler
         public void SetStaticMember(int staticMemberId, HxmValue value)
         {
             CheckValidity();
+            value.CheckValidity();
             EntryPoint.HxmClassSetStaticMember(Data.RefValue, staticMemberId, value.Data);
         }
 

@@ -55,8 +55,9 @@ namespace Garlera.Modeler
         ///<inheritdoc/>
         public override int GetHashCode()
         {
-            // Hashes the raw eight payload bytes read as a long, whatever the type.
-            return IntValue.GetHashCode() * 397 ^ Type.GetHashCode();
+            // Hashes the raw eight payload bytes read as a long, and only the low two bits of the
+            // type, the group that Equals compares.
+            return IntValue.GetHashCode() * 397 ^ (Type.ToInt64() & 3L).GetHashCode();
         }
 
         ///<inheritdoc/>

@@ -82,8 +82,7 @@ namespace Garlera.Modeler
         /// <returns></returns>
         public HxmValue Call(List<HxmValue> arguments)
         {
-            // Unlike the other overloads, validity is checked only inside GenericCall, after the
-            // list has been copied.
+            CheckValidity();
             return GenericCall(new HxmData(), arguments.ToArray());
         }
 

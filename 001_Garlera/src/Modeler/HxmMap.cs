@@ -1254,10 +1254,11 @@ namespace Garlera.Modeler
                 if (Data.RefValue == nint.Zero)
                     return;
                 CheckValidity();
-                // Reset creates a new native iterator over mapData; the current one is not
-                // rewound.
+                // Reset creates a new native iterator over mapData and releases the current one
+                // instead of rewinding it.
                 HxmData itData = EntryPoint.HxmCreateIterator(mapData.RefValue);
                 EntryPoint.HxmIncRef(itData.RefValue);
+                EntryPoint.HxmDecRef(Data.RefValue);
                 // Only the handle is swapped. The other fields of Data stay as the first iterator
                 // set them.
                 Data.RefValue = itData.RefValue;

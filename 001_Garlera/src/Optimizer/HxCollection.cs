@@ -107,6 +107,7 @@ namespace Garlera.Optimizer
 		/// <returns> True if the collection contains the searched value.</returns>
 		public bool Contains(long val)
         {
+			handle.Check();
 			return EntryPoint.HxCollectionContains(collectionPtr, val);
         }
 

@@ -192,6 +192,7 @@ namespace Garlera.Optimizer
         public long GetValue(HxExpression expr)
         {
             handle.Check();
+            CheckSameModel(expr);
             return EntryPoint.HxSolutionIntValue(solutionPtr, expr.ExprId);
         }
 
