@@ -3475,6 +3475,7 @@ namespace priletix
 			internal static extern long LsCollectionGet(IntPtr collection, int pos);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hx_collection_contains", CallingConvention = CallingConvention.Cdecl)]
+			[return: MarshalAs(UnmanagedType.I1)]
 			internal static extern bool LsCollectionContains(IntPtr collection, long value);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hx_collection_copy", CallingConvention = CallingConvention.Cdecl)]
@@ -3505,6 +3506,7 @@ namespace priletix
 			internal static extern IntPtr LsArrayGetCollection(IntPtr array, int pos);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hx_array_is_undefined", CallingConvention = CallingConvention.Cdecl)]
+			[return: MarshalAs(UnmanagedType.I1)]
 			internal static extern bool LsArrayIsUndefined(IntPtr array, int pos);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hx_array_copy_int", CallingConvention = CallingConvention.Cdecl)]

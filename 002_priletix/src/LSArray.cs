@@ -205,6 +205,7 @@ namespace priletix
         }
 
         public bool Contains(long val) {
+            handle.Check();
             return EntryPoint.LsCollectionContains(collectionPtr, val);
         }
 

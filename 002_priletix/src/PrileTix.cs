@@ -272,8 +272,10 @@ namespace priletix
             bool ret = EntryPoint.LsRemoveCallback(this.handle.SolverPtr, (int) infos.Type, infos.Hook);
             // The entry is kept when native removal reports failure, so the callback can still be
             // found by a later call.
-            if (ret)
+            if (ret) {
                 this.Callbacks.Remove(infos);
+                this.Hooks.Remove(infos.Hook);
+            }
             return ret;
         }
 

@@ -106,12 +106,10 @@ namespace Garlera.Modeler
         }
 
         /// <summary>
-        /// Takes one reference here and the HxmValue constructor takes another, so a counted value
-        /// is incremented twice before the caller gets it.
+        /// The HxmValue constructor takes the one reference that its Dispose releases.
         /// </summary>
         internal static HxmValue RetrieveValue(GarleraModeler modeler, HxmData data)
         {
-            AutoIncRef(data);
             return new HxmValue(modeler, data);
         }
 

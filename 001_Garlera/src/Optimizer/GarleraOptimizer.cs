@@ -326,7 +326,7 @@ namespace Garlera.Optimizer
 			bool status = EntryPoint.HxRemoveCallback(handle.OptimizerPtr, (int) callbackInfos.Type, callbackInfos.Hook);
 			// The entry is dropped only when the engine reports success. On failure it stays, so
 			// the call can be retried.
-			if (status) Callbacks.Remove(callbackInfos);
+			if (status) { Callbacks.Remove(callbackInfos); Hooks.Remove(callbackInfos.Hook); }
             return status;
 		}
 

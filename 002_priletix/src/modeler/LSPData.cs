@@ -42,9 +42,9 @@ namespace priletix.modeler
 
         public override int GetHashCode()
         {
-            // Only the shared 8 bytes and the tag are hashed, so this agrees with Equals for both
-            // references and plain values.
-            return IntValue.GetHashCode() * 397 ^ Type.GetHashCode();
+            // Only the shared 8 bytes and the low two bits of the tag are hashed, so this agrees
+            // with Equals for both references and plain values.
+            return IntValue.GetHashCode() * 397 ^ (Type.ToInt64() & 3L).GetHashCode();
         }
 
         public override bool Equals(object obj)

@@ -93,9 +93,7 @@ namespace priletix.modeler
 
         internal static LSPValue RetrieveValue(LSPModeler modeler, LSPData data)
         {
-            // This reference is in addition to the one LSPValue's constructor takes through
-            // AutoIncRef.
-            AutoIncRef(data);
+            // LSPValue's constructor takes the one reference that its Dispose releases.
             return new LSPValue(modeler, data);
         }
 
