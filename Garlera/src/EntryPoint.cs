@@ -477,9 +477,9 @@ namespace Garlera
             finally { CheckPendingException(); }
         }
 
-        internal static int HxPhaseToString(IntPtr optimizer, byte[] str, int strSize)
+        internal static int HxPhaseToString(IntPtr phase, byte[] str, int strSize)
         {
-            try { return Unsafe.HxPhaseToString(optimizer, str, strSize); }
+            try { return Unsafe.HxPhaseToString(phase, str, strSize); }
             finally { CheckPendingException(); }
         }
 
@@ -487,63 +487,63 @@ namespace Garlera
         /// Attribute names reach native code as encoded byte arrays, and the lookup relies on their
         /// trailing zero.
         /// </summary>
-        internal static bool HxAttrsIsDefined(IntPtr phase, byte[] attrName)
+        internal static bool HxAttrsIsDefined(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsIsDefined(phase, attrName); }
+            try { return Unsafe.HxAttrsIsDefined(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static int HxAttrsType(IntPtr phase, byte[] attrName)
+        internal static int HxAttrsType(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsType(phase, attrName); }
+            try { return Unsafe.HxAttrsType(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static bool HxAttrsGetBool(IntPtr phase, byte[] attrName)
+        internal static bool HxAttrsGetBool(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsGetBool(phase, attrName); }
+            try { return Unsafe.HxAttrsGetBool(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static void HxAttrsSetBool(IntPtr phase, byte[] attrName, bool value)
+        internal static void HxAttrsSetBool(IntPtr attrs, byte[] attrName, bool value)
         {
-            try { Unsafe.HxAttrsSetBool(phase, attrName, value); }
+            try { Unsafe.HxAttrsSetBool(attrs, attrName, value); }
             finally { CheckPendingException(); }
         }
 
-        internal static int HxAttrsGetInt(IntPtr phase, byte[] attrName)
+        internal static int HxAttrsGetInt(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsGetInt(phase, attrName); }
+            try { return Unsafe.HxAttrsGetInt(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static void HxAttrsSetInt(IntPtr phase, byte[] attrName, int value)
+        internal static void HxAttrsSetInt(IntPtr attrs, byte[] attrName, int value)
         {
-            try { Unsafe.HxAttrsSetInt(phase, attrName, value); }
+            try { Unsafe.HxAttrsSetInt(attrs, attrName, value); }
             finally { CheckPendingException(); }
         }
 
-        internal static long HxAttrsGetLong(IntPtr phase, byte[] attrName)
+        internal static long HxAttrsGetLong(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsGetLong(phase, attrName); }
+            try { return Unsafe.HxAttrsGetLong(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static void HxAttrsSetLong(IntPtr phase, byte[] attrName, long value)
+        internal static void HxAttrsSetLong(IntPtr attrs, byte[] attrName, long value)
         {
-            try { Unsafe.HxAttrsSetLong(phase, attrName, value); }
+            try { Unsafe.HxAttrsSetLong(attrs, attrName, value); }
             finally { CheckPendingException(); }
         }
 
-        internal static double HxAttrsGetDouble(IntPtr phase, byte[] attrName)
+        internal static double HxAttrsGetDouble(IntPtr attrs, byte[] attrName)
         {
-            try { return Unsafe.HxAttrsGetDouble(phase, attrName); }
+            try { return Unsafe.HxAttrsGetDouble(attrs, attrName); }
             finally { CheckPendingException(); }
         }
 
-        internal static void HxAttrsSetDouble(IntPtr phase, byte[] attrName, double value)
+        internal static void HxAttrsSetDouble(IntPtr attrs, byte[] attrName, double value)
         {
-            try { Unsafe.HxAttrsSetDouble(phase, attrName, value); }
+            try { Unsafe.HxAttrsSetDouble(attrs, attrName, value); }
             finally { CheckPendingException(); }
         }
 
@@ -551,21 +551,21 @@ namespace Garlera
         /// Follows the two-call string convention through GetStringDelegate2, with the attribute
         /// holder and the name passed unchanged.
         /// </summary>
-        internal static int HxAttrsGetString(IntPtr phase, byte[] attrName, byte[] str, int strSize)
+        internal static int HxAttrsGetString(IntPtr attrs, byte[] attrName, byte[] str, int strSize)
         {
-            try { return Unsafe.HxAttrsGetString(phase, attrName, str, strSize); }
+            try { return Unsafe.HxAttrsGetString(attrs, attrName, str, strSize); }
             finally { CheckPendingException(); }
         }
 
-        internal static void HxAttrsSetString(IntPtr phase, byte[] attrName, byte[] value)
+        internal static void HxAttrsSetString(IntPtr attrs, byte[] attrName, byte[] value)
         {
-            try { Unsafe.HxAttrsSetString(phase, attrName, value); }
+            try { Unsafe.HxAttrsSetString(attrs, attrName, value); }
             finally { CheckPendingException(); }
         }
 
-        internal static int HxAttrsToString(IntPtr phase, byte[] str, int strSize)
+        internal static int HxAttrsToString(IntPtr attrs, byte[] str, int strSize)
         {
-            try { return Unsafe.HxAttrsToString(phase, str, strSize); }
+            try { return Unsafe.HxAttrsToString(attrs, str, strSize); }
             finally { CheckPendingException(); }
         }
 #endregion
@@ -2440,7 +2440,7 @@ namespace Garlera
             internal static extern void HxmOptimizerReset(IntPtr handleRef);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hxm_optimizer_handle", CallingConvention = CallingConvention.Cdecl)]
-            internal static extern HxmData HxmOptimizerHandle(IntPtr handleRef);
+            internal static extern HxmData HxmOptimizerHandle(IntPtr optimizerRef);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hxm_create_expr", CallingConvention = CallingConvention.Cdecl)]
             internal static extern HxmData HxmCreateExpr(IntPtr handleRef, int exprId);

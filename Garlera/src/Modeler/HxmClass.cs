@@ -85,8 +85,8 @@ namespace Garlera.Modeler
                 passedArguments[i + 1] = arguments[i].Data;
             }
 
-            HxmData array = EntryPoint.HxmClassNewInstance(Data.RefValue, passedArguments, passedArguments.Length);
-            return HxmUtils.RetrieveValue(mod, array);
+            HxmData instance = EntryPoint.HxmClassNewInstance(Data.RefValue, passedArguments, passedArguments.Length);
+            return HxmUtils.RetrieveValue(mod, instance);
         }
 
         /// <summary>

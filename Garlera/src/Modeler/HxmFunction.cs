@@ -128,8 +128,8 @@ namespace Garlera.Modeler
             // never empty.
             HxmData[] passedArguments = new HxmData[1];
             passedArguments[0] = self;
-            HxmData array = EntryPoint.HxmFunctionCall(Data.RefValue, passedArguments, passedArguments.Length);
-            return HxmUtils.RetrieveValue(mod, array);
+            HxmData result = EntryPoint.HxmFunctionCall(Data.RefValue, passedArguments, passedArguments.Length);
+            return HxmUtils.RetrieveValue(mod, result);
         }
 
         internal HxmValue GenericCall(HxmData self, HxmValue[] arguments)
@@ -143,8 +143,8 @@ namespace Garlera.Modeler
                 arguments[i].CheckValidity();
                 passedArguments[i + 1] = arguments[i].Data;
             }
-            HxmData array = EntryPoint.HxmFunctionCall(Data.RefValue, passedArguments, passedArguments.Length);
-            return HxmUtils.RetrieveValue(mod, array);
+            HxmData result = EntryPoint.HxmFunctionCall(Data.RefValue, passedArguments, passedArguments.Length);
+            return HxmUtils.RetrieveValue(mod, result);
         }
 
         /// <summary>

@@ -122,10 +122,10 @@ namespace Garlera.Modeler
             // Throws through the native check when the value is not an expression, before any
             // handle is read.
             EntryPoint.HxmCheckType(data.Type, (int)HxmType.Expression);
-            int expr_offset = EntryPoint.HxmExprIndex(data.RefValue);
-            HxmData optimizer_ptr = EntryPoint.HxmExprHandle(data.RefValue);
-            GarleraOptimizer optimizer = modeler.RetrieveOptimizerFromHandle(optimizer_ptr.RefValue);
-            return optimizer.GetModel().GetExpression(expr_offset);
+            int exprIndex = EntryPoint.HxmExprIndex(data.RefValue);
+            HxmData handleData = EntryPoint.HxmExprHandle(data.RefValue);
+            GarleraOptimizer optimizer = modeler.RetrieveOptimizerFromHandle(handleData.RefValue);
+            return optimizer.GetModel().GetExpression(exprIndex);
         }
 
         internal static HxmFunction RetrieveFunction(GarleraModeler modeler, HxmData data)
