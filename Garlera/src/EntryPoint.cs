@@ -152,9 +152,9 @@ namespace Garlera
         /// </summary>
         internal static byte[] EncodeStringNoNull(String str)
         {
-            if (str != null && !(str.IndexOf('\0') == -1))
+            if (str != null && str.IndexOf('\0') != -1)
             {
-                throw new HxException(0, "EntryPoint", 0, "EncodeStringNoNull", "String contains an unauthorized NULL character");
+                throw new HxException((int) HxErrorCode.Api, "EntryPoint", 0, "EncodeStringNoNull", "String contains an unauthorized NULL character");
             }
 
             return EncodeString(str);
@@ -171,9 +171,9 @@ namespace Garlera
 
             foreach (var str in strs)
             {
-                if (str == null || !(str.IndexOf('\0') == -1))
+                if (str == null || str.IndexOf('\0') != -1)
                 {
-                    throw new HxException(0, "EntryPoint", 0, "EncodeStringsNoNull", "One of the strings is null or contains an unauthorized NULL character");
+                    throw new HxException((int) HxErrorCode.Api, "EntryPoint", 0, "EncodeStringsNoNull", "One of the strings is null or contains an unauthorized NULL character");
                 }
                 // One character + 1 null character
                 maxSize += UTF8.GetMaxByteCount(str.Length) + 1;
@@ -231,11 +231,7 @@ namespace Garlera
         /// </summary>
         internal static String DecodeString(byte[] str, int nbBytes)
         {
-
-            String res;
-            res = UTF8.GetString(str, 0, nbBytes);
-
-            return res;
+            return UTF8.GetString(str, 0, nbBytes);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Garlera.Modeler
         /// </summary>
         internal void CheckEnv()
         {
-            if (ModelerPtr == IntPtr.Zero) { throw new HxException(0, nameof(GarleraModeler), 0, nameof(CheckEnv), "Cannot call this method on a deleted environment."); }
+            if (ModelerPtr == IntPtr.Zero) { throw new HxException((int) HxErrorCode.Api, nameof(GarleraModeler), 0, nameof(CheckEnv), "Cannot call this method on a deleted environment."); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Garlera.Modeler
         /// </summary>
         internal void CheckRef(IntPtr reference)
         {
-            if (reference == IntPtr.Zero) { throw new HxException(0, nameof(GarleraModeler), 0, nameof(CheckRef), "Cannot call this method on a disposed object."); }
+            if (reference == IntPtr.Zero) { throw new HxException((int) HxErrorCode.Api, nameof(GarleraModeler), 0, nameof(CheckRef), "Cannot call this method on a disposed object."); }
         }
         
         /// <summary>
@@ -71,7 +71,7 @@ namespace Garlera.Modeler
         /// </summary>
         internal void CheckData(HxmData data)
         {
-            if ((data.Type.ToInt64() & 3L) == 3L && data.RefValue == IntPtr.Zero) { throw new HxException(0, nameof(GarleraModeler), 0, nameof(CheckData), "Cannot call this method on a disposed object."); }
+            if ((data.Type.ToInt64() & 3L) == 3L && data.RefValue == IntPtr.Zero) { throw new HxException((int) HxErrorCode.Api, nameof(GarleraModeler), 0, nameof(CheckData), "Cannot call this method on a disposed object."); }
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Garlera.Modeler
         internal void CheckAttachedOptimizer(GarleraOptimizer optimizer)
         {
             if (optimizer.HandleModelerPtr == IntPtr.Zero || !attachedOptimizers.Contains(optimizer))
-                throw new HxException(0, nameof(GarleraModeler), 0, nameof(CheckAttachedOptimizer), "The optimizer is not associated to a modeler. Create your optimizer with the method GarleraModeler.CreateOptimizer() instead.");
+                throw new HxException((int) HxErrorCode.Api, nameof(GarleraModeler), 0, nameof(CheckAttachedOptimizer), "The optimizer is not associated to a modeler. Create your optimizer with the method GarleraModeler.CreateOptimizer() instead.");
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Garlera.Modeler
                 if (optimizer.HandleModelerPtr == handle)
                     return optimizer;
             }
-            throw new HxException(0, nameof(GarleraModeler), 0, nameof(RetrieveOptimizerFromHandle), "Unable to retrieve HxExpressions based on a GarleraOptimizer model that was not created in the C# API.");
+            throw new HxException((int) HxErrorCode.Api, nameof(GarleraModeler), 0, nameof(RetrieveOptimizerFromHandle), "Unable to retrieve HxExpressions based on a GarleraOptimizer model that was not created in the C# API.");
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Garlera.Modeler
             RefValue = IntPtr.Zero;
             DblValue = 0;
             IntValue = intValue;
-            Type = new IntPtr(1);
+            Type = new IntPtr((int)HxmType.Int);
         }
 
         internal HxmData(double dblValue)
@@ -49,7 +49,7 @@ namespace Garlera.Modeler
             // The double is written last so its bits, not the zeroed int, remain in the shared
             // eight bytes.
             DblValue = dblValue;
-            Type = new IntPtr(2);
+            Type = new IntPtr((int)HxmType.Double);
         }
 
         ///<inheritdoc/>

@@ -506,10 +506,9 @@ namespace Garlera.Modeler
             CheckValidity();
             // One lookup serves both tests below.
             var data = RetrieveData(varName);
-            // The raw native type code must be 1 and the integer must be 0 or 1. A global holding
-            // the integer 1 therefore reports true here, while one holding 2 does not. The
-            // comparison uses the raw code from EntryPoint.HxmType, not an HxmType member.
-            return EntryPoint.HxmType(data.Type) == 1 && (data.IntValue == 0 || data.IntValue == 1);
+            // The native type code must be that of an int and the integer must be 0 or 1. A global
+            // holding the integer 1 therefore reports true here, while one holding 2 does not.
+            return EntryPoint.HxmType(data.Type) == (int)HxmType.Int && (data.IntValue == 0 || data.IntValue == 1);
         }
 
         /// <summary>

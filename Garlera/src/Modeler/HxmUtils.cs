@@ -13,7 +13,7 @@ namespace Garlera.Modeler
         {
             // Only values whose type word has both low bits set are reference-counted objects;
             // ints, doubles and nil carry no count and are skipped.
-            if ((((IntPtr)data.Type).ToInt64() & 3L) == 3L)
+            if ((data.Type.ToInt64() & 3L) == 3L)
             {
                 EntryPoint.HxmIncRef(data.RefValue);
             }
@@ -26,7 +26,7 @@ namespace Garlera.Modeler
         /// </summary>
         internal static HxmData AutoDecRef(HxmData data)
         {
-            if ((((IntPtr)data.Type).ToInt64() & 3L) == 3L)
+            if ((data.Type.ToInt64() & 3L) == 3L)
             {
                 EntryPoint.HxmDecRef(data.RefValue);
             }

@@ -37,7 +37,7 @@ namespace Garlera.Modeler
         public void Dispose()
         {
             mod.CheckEnv();
-            if ((((IntPtr)Data.Type).ToInt64() & 3L) == 3L)
+            if ((Data.Type.ToInt64() & 3L) == 3L)
             {
                 if (Data.RefValue == IntPtr.Zero)
                     return;
@@ -49,8 +49,7 @@ namespace Garlera.Modeler
         public HxmType GetValueType()
         {
             CheckValidity();
-            int type = EntryPoint.HxmType(Data.Type);
-            return (HxmType)type;
+            return (HxmType)EntryPoint.HxmType(Data.Type);
         }
 
 
@@ -60,7 +59,7 @@ namespace Garlera.Modeler
         /// </summary>
         public bool IsObject()
         {
-            return (((IntPtr)Data.Type).ToInt64() & 3L) == 3L;
+            return (Data.Type.ToInt64() & 3L) == 3L;
         }
 
         public bool IsInt()

@@ -45,8 +45,8 @@ namespace Garlera.Optimizer
         private HxStatistics statistics;
         /// <summary>
         /// Holds every hook delegate given to the engine so the garbage collector cannot reclaim
-        /// one the engine may still call. RemoveCallback leaves entries here, so they are released
-        /// only by Dispose.
+        /// one the engine may still call. RemoveCallback drops a hook once the engine has removed
+        /// it; Dispose releases the rest.
         /// </summary>
         internal readonly List<Object> Hooks = new List<Object>();
         internal readonly List<HxCallbackInfos> Callbacks = new List<HxCallbackInfos>();
@@ -122,10 +122,9 @@ namespace Garlera.Optimizer
 		public HxState GetState()
 		{
             handle.Check();
-            int state = EntryPoint.HxState(handle.OptimizerPtr);
 			// The engine's integer is cast without validation; a value with no matching HxState
 			// member passes through unchanged.
-			return (HxState) state;
+			return (HxState) EntryPoint.HxState(handle.OptimizerPtr);
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Garlera.Optimizer
 		private void CheckReadWriteCollection()
 		{
 			if (exprId == -1)
-				throw new HxException(0, "HxCollection.cs", -1, "CheckReadWriteCollection",
+				throw new HxException((int) HxErrorCode.Api, "HxCollection.cs", -1, "CheckReadWriteCollection",
 					"This collection is read-only and cannot be modified");
 		}
 

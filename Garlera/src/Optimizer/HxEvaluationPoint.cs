@@ -272,7 +272,7 @@ namespace Garlera.Optimizer
 		private void CheckPositiveArgumentPos(int pos)
 		{
 			if (pos < 0)
-                throw new HxException(0, "HxEvaluationPoint.cs", -1, "CheckPositiveArgumentPos", $"Index out of bounds. Argument index must be positive but {pos} provided.");
+                throw new HxException((int) HxErrorCode.Api, "HxEvaluationPoint.cs", -1, "CheckPositiveArgumentPos", $"Index out of bounds. Argument index must be positive but {pos} provided.");
 		}
 	}
 }

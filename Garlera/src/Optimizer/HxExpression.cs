@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using encoded_string = System.IntPtr;
 
 namespace Garlera.Optimizer
 {
@@ -103,8 +102,7 @@ namespace Garlera.Optimizer
             Handle.Check();
             // The raw int is cast straight to HxOperator. C# does no range check on enum casts, so
             // a value outside the enum comes back unchanged.
-            int op = EntryPoint.HxExprOperator(Handle.OptimizerPtr, ExprId);
-            return (HxOperator) op;
+            return (HxOperator) EntryPoint.HxExprOperator(Handle.OptimizerPtr, ExprId);
         }
 
         /// <summary>

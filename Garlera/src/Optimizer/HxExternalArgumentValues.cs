@@ -1,5 +1,4 @@
 using System;
-using encoded_string = System.IntPtr;
 
 namespace Garlera.Optimizer
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using encoded_string = System.IntPtr;
-using encoded_char = System.IntPtr;
 
 namespace Garlera.Optimizer
 {
@@ -59,7 +57,7 @@ namespace Garlera.Optimizer
         public override string ToString()
         {
             handle.Check();
-            return EntryPoint.RetrieveString<IntPtr>((o, b, c) => EntryPoint.HxIisToString(o, b, c), handle.OptimizerPtr);
+            return EntryPoint.RetrieveString(EntryPoint.HxIisToString, handle.OptimizerPtr);
         }
 
         protected bool Equals(HxInconsistency other)
@@ -80,8 +78,7 @@ namespace Garlera.Optimizer
         public override int GetHashCode()
         {
             // The hash is the handle's identity hash, which matches Equals.
-            int hashCode = handle.GetHashCode();
-            return hashCode;
+            return handle.GetHashCode();
         }
     }
 }

@@ -2575,9 +2575,8 @@ public class HxModel
     public HxObjectiveDirection GetObjectiveDirection(int objectiveIndex)
     {
         handle.Check();
-        int direction = EntryPoint.HxObjectiveDirection(handle.OptimizerPtr, objectiveIndex);
         // The int from the engine is cast straight to the enum without a range check.
-        return (HxObjectiveDirection) direction;
+        return (HxObjectiveDirection) EntryPoint.HxObjectiveDirection(handle.OptimizerPtr, objectiveIndex);
     }
 
     /// <summary>
@@ -2647,8 +2646,7 @@ public class HxModel
     public override int GetHashCode()
     {
         // The hash comes from the handle alone, matching Equals, which compares only handles.
-        int hash = handle.GetHashCode();
-        return hash;
+        return handle.GetHashCode();
     }
 
     public override bool Equals(object obj)

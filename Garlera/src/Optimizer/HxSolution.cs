@@ -69,7 +69,7 @@ namespace Garlera.Optimizer
             // next access to expr.ExprId throws.
             if ((object) expr != null && !ReferenceEquals(this.handle, expr.Handle))
             {
-                throw new HxException(0, "HxSolution", 0, "CheckSameModel", "The given element does not belong to the same GarleraOptimizer instance");
+                throw new HxException((int) HxErrorCode.Api, "HxSolution", 0, "CheckSameModel", "The given element does not belong to the same GarleraOptimizer instance");
             }
         }
 
@@ -301,10 +301,9 @@ namespace Garlera.Optimizer
         public HxSolutionStatus GetStatus()
         {
             handle.Check();
-            int status = EntryPoint.HxSolutionStatus(solutionPtr);
             // The cast does not check range, so a status the enum does not declare comes through
             // as an unnamed value.
-            return (HxSolutionStatus)status;
+            return (HxSolutionStatus)EntryPoint.HxSolutionStatus(solutionPtr);
         }
 
         /// <summary>
