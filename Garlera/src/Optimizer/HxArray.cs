@@ -59,9 +59,9 @@ namespace Garlera.Optimizer
 		{
 			handle.Check();
 			// The type is read for the whole array. pos is not passed, so every position gives the
-			// same answer. Codes 1 and 2 are both accepted as integer.
+			// same answer. Int and Bool codes are both accepted as integer.
 			int type = EntryPoint.HxArrayType(arrayPtr);
-			return type == 2 || type == 1;
+			return type == (int) HxValueType.Int || type == (int) HxValueType.Bool;
 		}
         
 		/// <summary>
@@ -73,7 +73,7 @@ namespace Garlera.Optimizer
 		public bool IsDouble(int pos)
 		{
 			handle.Check();
-			return EntryPoint.HxArrayType(arrayPtr) == 4;
+			return EntryPoint.HxArrayType(arrayPtr) == (int) HxValueType.Double;
 		}
         
 		/// <summary>
@@ -85,7 +85,7 @@ namespace Garlera.Optimizer
 		public bool IsInterval(int pos)
 		{
 			handle.Check();
-			return EntryPoint.HxArrayType(arrayPtr) == 64;
+			return EntryPoint.HxArrayType(arrayPtr) == (int) HxValueType.Interval;
 		}
         
 		/// <summary>
@@ -97,7 +97,7 @@ namespace Garlera.Optimizer
 		public bool IsArray(int pos)
 		{
 			handle.Check();
-			return EntryPoint.HxArrayType(arrayPtr) == 8;
+			return EntryPoint.HxArrayType(arrayPtr) == (int) HxValueType.Array;
 		}
         
 		/// <summary>
@@ -109,7 +109,7 @@ namespace Garlera.Optimizer
 		public bool IsCollection(int pos)
 		{
 			handle.Check();
-			return EntryPoint.HxArrayType(arrayPtr) == 16;
+			return EntryPoint.HxArrayType(arrayPtr) == (int) HxValueType.Collection;
 		}
         
 		/// <summary>

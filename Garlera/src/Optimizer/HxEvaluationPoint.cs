@@ -129,7 +129,7 @@ namespace Garlera.Optimizer
 			handle.Check();
 			// Compares the engine's return-type code. The same codes are used in HxArray's type
 			// checks.
-			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == 2;
+			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == (int) HxValueType.Int;
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace Garlera.Optimizer
 		public bool IsDoubleReturnValue()
 		{
 			handle.Check();
-			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == 4;
+			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == (int) HxValueType.Double;
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace Garlera.Optimizer
 		public bool IsArrayReturnValue()
 		{
 			handle.Check();
-			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == 8;
+			return EntryPoint.HxEvaluationPointReturnType(evaluationPointPtr) == (int) HxValueType.Array;
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace Garlera.Optimizer
 			CheckPositiveArgumentPos(pos);
 			int type = EntryPoint.HxEvaluationPointArgumentType(evaluationPointPtr, pos);
 			// Both codes are accepted, matching the documented "integer or a boolean".
-			return type == 2 || type == 1;
+			return type == (int) HxValueType.Int || type == (int) HxValueType.Bool;
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace Garlera.Optimizer
 		{
 			handle.Check();
 			CheckPositiveArgumentPos(pos);
-			return EntryPoint.HxEvaluationPointArgumentType(evaluationPointPtr, pos) == 4;
+			return EntryPoint.HxEvaluationPointArgumentType(evaluationPointPtr, pos) == (int) HxValueType.Double;
 		}
 
 		/// <summary>

@@ -299,7 +299,7 @@ namespace Garlera.Optimizer
             // Called from native code once per log message. The writer is captured here, so a
             // later SetLogWriter installs a new hook rather than redirecting this one. With a null
             // writer, messages are dropped but the hook is still installed.
-            EntryPoint.LogWriterHook hook = (outputStream, message, length, userData) =>
+            EntryPoint.LogWriterHook hook = (optimizerPtr, message, length, userData) =>
             {
                 try
                 {
