@@ -755,7 +755,7 @@ namespace Garlera.Optimizer
             Handle.Check();
             // The name is fetched through RetrieveString with this optimizer pointer and id.
             // ToString below follows the same path for the text form of the node.
-            return EntryPoint.RetrieveString<IntPtr, int>((o, e, b, c) => EntryPoint.HxExprName(o, e, b, c), Handle.OptimizerPtr, ExprId);
+            return EntryPoint.RetrieveString(EntryPoint.HxExprName, Handle.OptimizerPtr, ExprId);
         }
 
         /// <summary>
@@ -767,7 +767,7 @@ namespace Garlera.Optimizer
             Handle.Check();
             // Check runs first, so ToString on an expression of a disposed optimizer throws.
             // String interpolation and debugger displays that call ToString throw as well.
-            return EntryPoint.RetrieveString<IntPtr, int>((o, e, b, c) => EntryPoint.HxExprToString(o, e, b, c), Handle.OptimizerPtr, ExprId);
+            return EntryPoint.RetrieveString(EntryPoint.HxExprToString, Handle.OptimizerPtr, ExprId);
         }
 
         /// <summary>
