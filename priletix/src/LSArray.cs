@@ -39,27 +39,27 @@ namespace priletix
             // the same type.
             int type = EntryPoint.LsArrayType(arrayPtr);
             // Boolean arrays count as int, so their values are read with GetIntValue.
-            return (type == LSValType.LS_VAL_INT || type == LSValType.LS_VAL_BOOL);
+            return (type == (int) LSValueType.Int || type == (int) LSValueType.Bool);
         }
 
         public bool IsDouble(int pos) {
             handle.Check();
-            return EntryPoint.LsArrayType(arrayPtr) == LSValType.LS_VAL_DOUBLE;
+            return EntryPoint.LsArrayType(arrayPtr) == (int) LSValueType.Double;
         }
 
         public bool IsInterval(int pos) {
             handle.Check();
-            return EntryPoint.LsArrayType(arrayPtr) == LSValType.LS_VAL_INTERVAL;
+            return EntryPoint.LsArrayType(arrayPtr) == (int) LSValueType.Interval;
         }
 
         public bool IsArray(int pos) {
             handle.Check();
-            return EntryPoint.LsArrayType(arrayPtr) == LSValType.LS_VAL_ARRAY;
+            return EntryPoint.LsArrayType(arrayPtr) == (int) LSValueType.Array;
         }
 
         public bool IsCollection(int pos) {
             handle.Check();
-            return EntryPoint.LsArrayType(arrayPtr) == LSValType.LS_VAL_COLLECTION;
+            return EntryPoint.LsArrayType(arrayPtr) == (int) LSValueType.Collection;
         }
 
         public bool IsUndefined(int pos) {

@@ -110,7 +110,7 @@ namespace priletix
         public bool IsIntReturnValue() {
             handle.Check();
             // Only the INT type counts here, whereas IsIntArgument also accepts BOOL.
-            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == LSValType.LS_VAL_INT;
+            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == (int) LSValueType.Int;
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace priletix
         /// </summary>
         public bool IsDoubleReturnValue() {
             handle.Check();
-            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == LSValType.LS_VAL_DOUBLE;
+            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == (int) LSValueType.Double;
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace priletix
         /// </summary>
         public bool IsArrayReturnValue() {
             handle.Check();
-            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == LSValType.LS_VAL_ARRAY;
+            return EntryPoint.LsEvaluationPointReturnType(evaluationPointPtr) == (int) LSValueType.Array;
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace priletix
             handle.Check();
             int type = EntryPoint.LsEvaluationPointArgumentType(evaluationPointPtr, pos);
             // Boolean arguments are treated as int, so they are read with GetIntArgument.
-            return (type == LSValType.LS_VAL_INT || type == LSValType.LS_VAL_BOOL);
+            return (type == (int) LSValueType.Int || type == (int) LSValueType.Bool);
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace priletix
         /// </summary>
         public bool IsDoubleArgument(int pos) {
             handle.Check();
-            return EntryPoint.LsEvaluationPointArgumentType(evaluationPointPtr, pos) == LSValType.LS_VAL_DOUBLE;
+            return EntryPoint.LsEvaluationPointArgumentType(evaluationPointPtr, pos) == (int) LSValueType.Double;
         }
 
         /// <summary>

@@ -126,7 +126,7 @@ namespace priletix
 
 			// Tests the operator, not the type. A constant node still reports Int, Double or Bool
 			// from the type queries below.
-			return EntryPoint.LsExprOperator (Handle.SolverPtr, ExprId) == (int)LSOperator.Constant;
+			return EntryPoint.LsExprOperator (Handle.SolverPtr, ExprId) == (int)LSOperator.Const;
 		}
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace priletix
 			Handle.Check ();
 
 			// Only the Double type matches; integer and bool expressions return false.
-			return EntryPoint.LsExprType(Handle.SolverPtr, ExprId) == (int)LSOperatorType.Double;
+			return EntryPoint.LsExprType(Handle.SolverPtr, ExprId) == (int)LSValueType.Double;
 		}
 
 		/// <summary>
@@ -182,8 +182,8 @@ namespace priletix
 			Handle.Check ();
 
 			// Bool counts as integer here, so IsInt is true whenever IsBool is.
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Bool ||
-			       EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Int;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Bool ||
+			       EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Int;
 		}
 
 		/// <summary>
@@ -194,7 +194,7 @@ namespace priletix
 		{
 			Handle.Check ();
 
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Bool;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Bool;
 		}
 
 		/// <summary>
@@ -205,7 +205,7 @@ namespace priletix
 		{
 			Handle.Check ();
 
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Interval;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Interval;
 		}
 
 		/// <summary>
@@ -216,7 +216,7 @@ namespace priletix
 		{
 			Handle.Check ();
 
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Array;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Array;
 		}
 
 		/// <summary>
@@ -227,7 +227,7 @@ namespace priletix
 		{
 			Handle.Check ();
 
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Collection;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Collection;
 		}
 
 		/// <summary>
@@ -237,7 +237,7 @@ namespace priletix
 		{
 			Handle.Check ();
 
-			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSOperatorType.Function;
+			return EntryPoint.LsExprType (Handle.SolverPtr, ExprId) == (int)LSValueType.Function;
 		}
 
 		/// <summary>

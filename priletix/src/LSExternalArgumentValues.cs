@@ -63,7 +63,7 @@ namespace priletix
 		{
 			handle.Check ();
 
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Bool;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Bool;
 		}
 
 		/// <summary>
@@ -78,8 +78,8 @@ namespace priletix
 			handle.Check ();
 
 			// Bool counts as integer here, matching LSExpression.IsInt.
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Int ||
-				EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Bool;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Int ||
+				EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Bool;
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace priletix
 		{
 			handle.Check ();
 
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Double ;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Double ;
 		}
 
 		/// <summary>
@@ -107,7 +107,7 @@ namespace priletix
 		{
 			handle.Check ();
 
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Interval;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Interval;
 		}
 
 		/// <summary>
@@ -121,7 +121,7 @@ namespace priletix
 		{
 			handle.Check ();
 
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Collection;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Collection;
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace priletix
 		{
 			handle.Check ();
 
-			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSOperatorType.Array;
+			return EntryPoint.LsArgumentsType (arguments, pos) == (int)LSValueType.Array;
 		}
 
 		/// <summary>

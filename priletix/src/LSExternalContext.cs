@@ -34,7 +34,7 @@ namespace priletix
 			handle.Check ();
 			// Each getter first checks the function's output subtype, so asking a float function
 			// for an int bound throws before any read.
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			// The key strings are shared with the setters below. A key must match exactly on both
 			// sides, or a getter reads a value no setter writes.
 			return EntryPoint.LsAttrsGetLong (attrsPtr, EntryPoint.EncodeString ("intLowerBound"));
@@ -47,7 +47,7 @@ namespace priletix
 		public long GetIntUpperBound ()
 		{
 			handle.Check ();
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			return EntryPoint.LsAttrsGetLong (attrsPtr, EntryPoint.EncodeString ("intUpperBound"));
 		}
 
@@ -58,7 +58,7 @@ namespace priletix
 		public double GetDoubleLowerBound ()
 		{
 			handle.Check ();
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			return EntryPoint.LsAttrsGetDouble (attrsPtr, EntryPoint.EncodeString ("doubleLowerBound"));
 		}
 
@@ -69,7 +69,7 @@ namespace priletix
 		public double GetDoubleUpperBound ()
 		{
 			handle.Check ();
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			return EntryPoint.LsAttrsGetDouble (attrsPtr, EntryPoint.EncodeString ("doubleUpperBound"));
 		}
 
@@ -79,7 +79,7 @@ namespace priletix
 		public bool IsNanable ()
 		{
 			handle.Check ();
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			return EntryPoint.LsAttrsGetBool (attrsPtr, EntryPoint.EncodeString ("nanable"));
 		}
 
@@ -96,7 +96,7 @@ namespace priletix
 			// Setters also require the solver to be in the modeling state. That check runs before
 			// the subtype check, so one of these two errors is raised first.
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			// SetLowerBound(long) and SetIntLowerBound write the same key, so whichever runs last
 			// decides the bound.
 			EntryPoint.LsAttrsSetLong (attrsPtr, EntryPoint.EncodeString ("intLowerBound"), lowerBound);
@@ -113,7 +113,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			// SetLowerBound(double) and SetDoubleLowerBound share the key doubleLowerBound.
 			EntryPoint.LsAttrsSetDouble (attrsPtr, EntryPoint.EncodeString ("doubleLowerBound"), lowerBound);
 		}
@@ -129,7 +129,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			EntryPoint.LsAttrsSetLong (attrsPtr, EntryPoint.EncodeString ("intUpperBound"), upperBound);
 		}
 
@@ -144,7 +144,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			EntryPoint.LsAttrsSetDouble (attrsPtr, EntryPoint.EncodeString ("doubleUpperBound"), upperBound);
 		}
 
@@ -159,7 +159,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			EntryPoint.LsAttrsSetLong (attrsPtr, EntryPoint.EncodeString ("intLowerBound"), lowerBound);
 		}
 
@@ -174,7 +174,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Int);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Int);
 			EntryPoint.LsAttrsSetLong (attrsPtr, EntryPoint.EncodeString ("intUpperBound"), upperBound);
 		}
 
@@ -189,7 +189,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			EntryPoint.LsAttrsSetDouble (attrsPtr, EntryPoint.EncodeString ("doubleLowerBound"), lowerBound);
 		}
 
@@ -204,7 +204,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			EntryPoint.LsAttrsSetDouble (attrsPtr, EntryPoint.EncodeString ("doubleUpperBound"), upperBound);
 		}
 
@@ -220,7 +220,7 @@ namespace priletix
 		{
 			handle.Check ();
 			EntryPoint.LsCheckModeling (handle.SolverPtr);
-			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSOperatorType.Double);
+			EntryPoint.LsCheckExprSubType (handle.SolverPtr, funcId, (int)LSValueType.Double);
 			// Only float functions accept this; an integer function throws at the subtype check.
 			EntryPoint.LsAttrsSetBool (attrsPtr, EntryPoint.EncodeString ("nanable"), nanable);
 		}
