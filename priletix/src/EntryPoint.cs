@@ -75,8 +75,8 @@ namespace priletix
 			nbBytes = 0;
 			// This enumerates strs a second time. The sequence must yield the same strings in the
 			// same order as in the first pass, or the size computed above no longer holds.
-			foreach (string cp in strs)
-				nbBytes += EntryPoint.UTF8.GetBytes(cp, 0, cp.Length, ret, nbBytes) + 1;
+			foreach (string str in strs)
+				nbBytes += EntryPoint.UTF8.GetBytes(str, 0, str.Length, ret, nbBytes) + 1;
 			return ret;	
 		}
 

@@ -164,7 +164,7 @@ namespace priletix
             // An exprId of -1 marks read-only. The exception uses error code 0 and line -1 because
             // it comes from no native source location.
             if (exprId == -1)
-                throw new LSException(0, nameof(LSCollection) + ".cs", -1, "CheckReadWriteCollection", 
+                throw new LSException((int) LSErrorCode.Api, nameof(LSCollection) + ".cs", -1, "CheckReadWriteCollection", 
                     "This collection is read-only and cannot be modified");
         }
         

@@ -101,8 +101,7 @@ namespace priletix
 
 			// The cast does not validate: an int with no named LSOperator member still converts
 			// silently.
-			int op = EntryPoint.LsExprOperator (Handle.SolverPtr, ExprId);
-			return (LSOperator)op;
+			return (LSOperator) EntryPoint.LsExprOperator (Handle.SolverPtr, ExprId);
 		}
 
 		/// <summary>

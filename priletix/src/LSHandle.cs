@@ -47,7 +47,7 @@ namespace priletix
 			// Throws for a disposed or default handle, and also when the solver itself reports
 			// being disposed, even if this handle was never disposed.
 			if (solver == null || solver.IsDisposed ()) {
-				throw new LSException (0, "LSHandle", 0, "Check",
+				throw new LSException ((int) LSErrorCode.Api, "LSHandle", 0, "Check",
 					"Cannot call this method on an object that is no longer valid.");
 			}
 		}

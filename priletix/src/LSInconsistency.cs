@@ -82,10 +82,7 @@ namespace priletix
 
 		public override int GetHashCode ()
 		{
-			{
-				int hc = handle.GetHashCode ();
-				return hc;
-			}
+			return handle.GetHashCode ();
 		}
 	}
 

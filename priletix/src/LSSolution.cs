@@ -64,7 +64,7 @@ namespace priletix
 			// of getting this exception.
 			if (expr != null && handle != expr.Handle)
 			{
-				throw new LSException(0, "LSSolution", 0, "CheckSameModel",
+				throw new LSException((int) LSErrorCode.Api, "LSSolution", 0, "CheckSameModel",
 					"The given element does not belong to the same PrileTix instance");
 			}
 		}
@@ -282,10 +282,9 @@ namespace priletix
 		public LSSolutionStatus GetStatus()
 		{
 			handle.Check();
-			int res = EntryPoint.LsSolutionStatus(solutionPtr);
 			// The native int is cast straight to the enum with no range check, so an unknown code
 			// becomes an unnamed enum value.
-			return (LSSolutionStatus) res;
+			return (LSSolutionStatus) EntryPoint.LsSolutionStatus(solutionPtr);
 		}
 
 		/// <summary>

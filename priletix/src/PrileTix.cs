@@ -74,10 +74,9 @@ namespace priletix
         public LSState GetState() {
             // Every public member calls handle.Check() before touching the native solver pointer.
             this.handle.Check();
-            var jobs = EntryPoint.LsState(this.handle.SolverPtr);
             // The native state comes back as a plain int and is cast to LSState without range
             // checking.
-            return (LSState) jobs;
+            return (LSState) EntryPoint.LsState(this.handle.SolverPtr);
         }
         /// <summary>
         /// Get the model object.
@@ -220,18 +219,18 @@ namespace priletix
             this.handle.Check();
             // Managed exceptions must not unwind through native frames. So any exception from the
             // user callback is caught here and handed to EntryPoint.Interrupt instead.
-            EntryPoint.CallbackHook hook = (pLS, pCbType, pUserData) => {
+            EntryPoint.CallbackHook hook = (solverPtr, cbType, userData) => {
                 try
                 {
                     // The user callback receives this wrapper rather than the raw native solver
                     // pointer.
-                    callback(this, pCbType);
+                    callback(this, cbType);
                 } catch(Exception e)
                 {
                     // The GCHandle keeps the exception object reachable while only its IntPtr is
                     // carried through native code.
-                    GCHandle e_handle = GCHandle.Alloc(e);
-                    EntryPoint.Interrupt(EntryPoint.EncodeString(e.Message), GCHandle.ToIntPtr(e_handle));
+                    GCHandle gcHandle = GCHandle.Alloc(e);
+                    EntryPoint.Interrupt(EntryPoint.EncodeString(e.Message), GCHandle.ToIntPtr(gcHandle));
                 }
             };
             // No user data is passed, because the closure already captures both this instance and

@@ -29,7 +29,7 @@ namespace priletix.modeler
             RefValue = System.IntPtr.Zero;
             DblValue = 0;
             IntValue = intValue;
-            Type = new System.IntPtr(1);
+            Type = new System.IntPtr((int) LSPType.Int);
         }
 
         internal LSPData(double dblValue)
@@ -37,7 +37,7 @@ namespace priletix.modeler
             RefValue = System.IntPtr.Zero;
             IntValue = 0;
             DblValue = dblValue;
-            Type = new System.IntPtr(2);
+            Type = new System.IntPtr((int) LSPType.Double);
         }
 
         public override int GetHashCode()

@@ -65,8 +65,7 @@ namespace priletix.modeler
         public string GetDeclaredName()
         {
             CheckValidity();
-            return EntryPoint.RetrieveString<IntPtr>(
-                new EntryPoint.GetStringDelegate1<int, IntPtr>(EntryPoint.LspModuleName), Data.RefValue);
+            return EntryPoint.RetrieveString(EntryPoint.LspModuleName, Data.RefValue);
         }
 
         /// <summary>

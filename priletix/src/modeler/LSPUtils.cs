@@ -101,10 +101,10 @@ namespace priletix.modeler
         {
             EntryPoint.LspCheckType(data.Type, (int) LSPType.Expression);
             var exprIndex = EntryPoint.LspExprIndex(data.RefValue);
-            var solverPtr = EntryPoint.LspExprHandle(data.RefValue);
+            var handleData = EntryPoint.LspExprHandle(data.RefValue);
             // Maps the native solver handle back to its managed PrileTix to look up the
             // expression.
-            PrileTix solver = modeler.RetrievePrileTixFromHandle(solverPtr.RefValue);
+            PrileTix solver = modeler.RetrievePrileTixFromHandle(handleData.RefValue);
             return solver.GetModel().GetExpression(exprIndex);
         }
 
@@ -154,8 +154,7 @@ namespace priletix.modeler
         internal static string RetrieveString(LSPData data)
         {
             EntryPoint.LspCheckType(data.Type, (int) LSPType.String);
-            return EntryPoint.RetrieveString<IntPtr>(
-                new EntryPoint.GetStringDelegate1<int, IntPtr>(EntryPoint.LspGetString), data.RefValue);
+            return EntryPoint.RetrieveString(EntryPoint.LspGetString, data.RefValue);
         }
     }
 }

@@ -45,8 +45,7 @@ namespace priletix.modeler
         public LSPType GetValueType()
         {
             CheckValidity();
-            var retVal = EntryPoint.LspType(Data.Type);
-            return (LSPType) retVal;
+            return (LSPType) EntryPoint.LspType(Data.Type);
         }
 
         /// <summary>
