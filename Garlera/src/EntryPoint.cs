@@ -1536,9 +1536,9 @@ namespace Garlera
             finally { CheckPendingException(); }
         }
 
-        internal static void HxmOptimizerReset(IntPtr handleRef)
+        internal static void HxmOptimizerReset(IntPtr optimizerRef)
         {
-            try { Unsafe.HxmOptimizerReset(handleRef); }
+            try { Unsafe.HxmOptimizerReset(optimizerRef); }
             finally { CheckPendingException(); }
         }
 
@@ -2433,7 +2433,7 @@ namespace Garlera
             internal static extern HxmData HxmCreateOptimizer(IntPtr modeler);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hxm_optimizer_reset", CallingConvention = CallingConvention.Cdecl)]
-            internal static extern void HxmOptimizerReset(IntPtr handleRef);
+            internal static extern void HxmOptimizerReset(IntPtr optimizerRef);
 
             [DllImport(LIBRARY_NAME, EntryPoint = "hxm_optimizer_handle", CallingConvention = CallingConvention.Cdecl)]
             internal static extern HxmData HxmOptimizerHandle(IntPtr optimizerRef);
