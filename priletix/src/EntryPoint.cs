@@ -2478,11 +2478,11 @@ namespace priletix
 			}
 		}
 
-		internal static void LspSolverReset(IntPtr handleRef)
+		internal static void LspSolverReset(IntPtr solverRef)
 		{
 			try
 			{
-				Unsafe.LspSolverReset(handleRef);
+				Unsafe.LspSolverReset(solverRef);
 			}
 			finally
 			{
@@ -3673,7 +3673,7 @@ namespace priletix
 			internal static extern LSPData LspCreateSolver(IntPtr modeler);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hxm_optimizer_reset", CallingConvention = CallingConvention.Cdecl)]
-			internal static extern void LspSolverReset(IntPtr handleRef);
+			internal static extern void LspSolverReset(IntPtr solverRef);
 
 			[DllImport(LIBRARY_NAME, EntryPoint = "hxm_optimizer_handle", CallingConvention = CallingConvention.Cdecl)]
 			internal static extern LSPData LspSolverHandle(IntPtr solverRef);
