@@ -41,7 +41,7 @@ namespace priletix
 			// ReferenceEquals is required here because == and != on LSExpression are overloaded to
 			// build Eq and Neq nodes instead of comparing.
 			if (!ReferenceEquals (expr, null) && !ReferenceEquals (expr.Handle, Handle)) {
-				throw new LSException (0, "LSExpression", 0, "CheckSameModel",
+				throw new LSException ((int) LSErrorCode.Api, "LSExpression", 0, "CheckSameModel",
 					"The given element does not belong to the same PrileTix instance");
 			}
 		}
